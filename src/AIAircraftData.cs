@@ -22,7 +22,7 @@ namespace MemoryMap
         {
             try
             {
-                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.aj(-1157750533), 4096, MemoryMappedFileAccess.ReadWrite);
+                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750533), 4096, MemoryMappedFileAccess.ReadWrite);
                 mmvStreamData = mmfData.CreateViewStream(0, 4096);
             }
             catch

@@ -21,7 +21,7 @@ namespace MemoryMap
         {
             try
             {
-                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.aj(-1157750554), 2048, MemoryMappedFileAccess.ReadWrite);
+                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750554), 2048, MemoryMappedFileAccess.ReadWrite);
                 mmvStreamData = mmfData.CreateViewStream(0, 2048);
             }
             catch

@@ -53,7 +53,7 @@ namespace MemoryMap
             {
                 // The 2048-byte size must match the view and the read buffer below. If this fails,
                 // the fields stay null and read throws on the null view.
-                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.aj(-1157750738), 2048, MemoryMappedFileAccess.ReadWrite);
+                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750738), 2048, MemoryMappedFileAccess.ReadWrite);
                 mmvStreamData = mmfData.CreateViewStream(0, 2048);
             }
             catch

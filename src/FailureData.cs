@@ -70,7 +70,7 @@ namespace MemoryMap
             {
                 // The 2048-byte size must match the view and the read buffer. A failure leaves the
                 // fields null, and read then throws on the null view.
-                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.aj(-1157750755), 2048, MemoryMappedFileAccess.ReadWrite);
+                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750755), 2048, MemoryMappedFileAccess.ReadWrite);
                 mmvStreamData = mmfData.CreateViewStream(0, 2048);
             }
             catch

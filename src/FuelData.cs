@@ -22,7 +22,7 @@ namespace MemoryMap
             {
                 // The size must agree across processes. A process that opens an existing area
                 // cannot make it larger than the creator did.
-                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.aj(-1157750278), (long)((2048)), MemoryMappedFileAccess.ReadWrite);
+                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750278), (long)((2048)), MemoryMappedFileAccess.ReadWrite);
                 mmvStreamData = mmfData.CreateViewStream(0, (long)((2048)));
             }
             catch { }

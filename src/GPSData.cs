@@ -22,7 +22,7 @@ namespace MemoryMap
             {
                 // 1024 bytes bounds the record including the NAVID string, so a long identifier
                 // can push serialization past the area and the write is silently dropped.
-                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.aj(-1157750293), (long)((1024)), MemoryMappedFileAccess.ReadWrite);
+                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750293), (long)((1024)), MemoryMappedFileAccess.ReadWrite);
                 mmvStreamData = mmfData.CreateViewStream(0, (long)((1024)));
             }
             catch { }

@@ -22,7 +22,7 @@ namespace MemoryMap
             {
                 // Both this area and the fuel area are 2048 bytes; each size must match between
                 // every process using that area.
-                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.aj(-1157750307), (long)((2048)), MemoryMappedFileAccess.ReadWrite);
+                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750307), (long)((2048)), MemoryMappedFileAccess.ReadWrite);
                 mmvStreamData = mmfData.CreateViewStream(0, (long)((2048)));
             }
             catch { }

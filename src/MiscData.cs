@@ -21,7 +21,7 @@ namespace MemoryMap
         {
             try
             {
-                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.aj(-1157750321), (long)((1024)), MemoryMappedFileAccess.ReadWrite);
+                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750321), (long)((1024)), MemoryMappedFileAccess.ReadWrite);
                 mmvStreamData = mmfData.CreateViewStream(0, (long)((1024)));
             }
             catch { }
@@ -45,7 +45,7 @@ namespace MemoryMap
                 data.SimPaused = 1;
                 // The shutdown marker starts from a fixed cached string instead of empty; readers
                 // compare against whatever value the writer uses.
-                data.ShutDown = StringCache.aj(-1157750336);
+                data.ShutDown = StringCache.Get(-1157750336);
                 data.DataReceived = 0;
                 // Encoder steps come in slow, medium and fast sets: 1, 6 and 12 for the
                 // angle-style knobs, and 10, 100 and 400 for DH.

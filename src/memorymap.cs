@@ -7,31 +7,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 namespace MemoryMap
 {
     /// <summary>
-    /// Restricts deserialization to the single type passed in. Only the full type name is compared
-    /// and the assembly name is ignored, so a matching type from any assembly binds to allowedType.
-    /// </summary>
-    internal sealed class ValuesBinder : SerializationBinder
-    {
-        private readonly Type allowedType;
-
-        public ValuesBinder(Type allowedType)
-        {
-            this.allowedType = allowedType;
-        }
-
-        public override Type BindToType(string assemblyName, string typeName)
-        {
-            if (typeName == allowedType.FullName)
-            {
-                return allowedType;
-            }
-            // Any other type name stops deserialization here. Every caller in this file catches
-            // the exception, so a rejected block leaves the previous local copy in place.
-            throw new SerializationException("Unexpected type in shared memory: " + typeName);
-        }
-    }
-
-    /// <summary>
     /// Warning and caution light states shared through one named memory block. The static fields
     /// hold one mapping, one view and one cached copy per process, so every caller in the process
     /// shares them.
