@@ -1,4 +1,3 @@
-using MemoryMap;
 using Xunit;
 
 namespace MemoryMap.Tests
