@@ -16,7 +16,7 @@ namespace MemoryMap
 
         public AIAircraftData(){}
 
-        public static BinaryFormatter formatter = new BinaryFormatter();
+        public static BinaryFormatter formatter = new BinaryFormatter() { Binder = new ValuesBinder(typeof(Values)) };
 
         public static void openOrCreate()
         {
@@ -59,7 +59,7 @@ namespace MemoryMap
 
         public static Values read()
         {
-            if (mmvStreamData.CanRead)
+            if (mmvStreamData != null && mmvStreamData.CanRead)
             {
                 try
                 {

@@ -16,7 +16,7 @@ namespace MemoryMap
 
         public AcfSystemsData(){}
 
-        public static BinaryFormatter formatter = new BinaryFormatter();
+        public static BinaryFormatter formatter = new BinaryFormatter() { Binder = new ValuesBinder(typeof(Values)) };
         public static void openOrCreate()
         {
             try
@@ -101,7 +101,7 @@ namespace MemoryMap
 
         public static Values read()
         {
-            if (mmvStreamData.CanRead)
+            if (mmvStreamData != null && mmvStreamData.CanRead)
             {
                 try
                 {

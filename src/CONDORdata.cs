@@ -113,7 +113,7 @@ namespace MemoryMap
         public static Values read()
         {
             //Вычитываем данные из памяти, преобразуем и передаем дальше
-            if (mmvStreamData.CanRead)
+            if (mmvStreamData != null && mmvStreamData.CanRead)
             {
                 try
                 {

@@ -321,7 +321,7 @@ namespace MemoryMap
         public static Values read()
         {
             //Вычитываем данные из памяти, преобразуем и передаем дальше
-            if (mmvStreamData.CanRead)
+            if (mmvStreamData != null && mmvStreamData.CanRead)
             {
                 try
                 {
@@ -592,9 +592,12 @@ namespace MemoryMap
                 data.Name60 = Name60;
 
                 // Rewind so the new record replaces the old one from the start; a shorter record
-                // leaves stale trailing bytes that the deserializer does not reach.
+                // leaves stale trailing bytes that the deserializer does not reach. The record is
+                // built in memory first, so one too long for the block leaves the old one whole.
+                var record = new MemoryStream();
+                formatter.Serialize(record, data);
                 mmvStreamData.Seek(0L, SeekOrigin.Begin);
-                formatter.Serialize(mmvStreamData, data);
+                mmvStreamData.Write(record.GetBuffer(), 0, (int)record.Length);
 
             }
             catch { }

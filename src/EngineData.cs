@@ -279,9 +279,8 @@ namespace MemoryMap
         /// </summary>
         public static Values read()
         {
-            // The view must exist here. This check is outside the try, so a failed openOrCreate
-            // surfaces to the caller.
-            if (mmvStreamData.CanRead)
+            // Without a view, as after a failed openOrCreate, the cached record is returned.
+            if (mmvStreamData != null && mmvStreamData.CanRead)
             {
                 try
                 {

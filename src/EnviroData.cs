@@ -108,7 +108,7 @@ namespace MemoryMap
         /// </summary>
         public static Values read()
         {
-            if (mmvStreamData.CanRead)
+            if (mmvStreamData != null && mmvStreamData.CanRead)
             {
                 try
                 {

@@ -24,8 +24,8 @@ namespace MemoryMap
 
         /// <summary>
         /// Creates the named area or attaches to an existing one, so whichever process starts first
-        /// sizes it. Failures are swallowed and leave mmfData and mmvStreamData null, which later
-        /// calls do not check for.
+        /// sizes it. Failures are swallowed and leave mmfData and mmvStreamData null; read then
+        /// returns the cached snapshot and writes do nothing.
         /// </summary>
         public static void openOrCreate()
         {
@@ -152,7 +152,7 @@ namespace MemoryMap
         public static Values read()
         {
             // read structure from stream ----
-            if (mmvStreamData.CanRead)
+            if (mmvStreamData != null && mmvStreamData.CanRead)
             {
                 try
                 {

@@ -79,7 +79,7 @@ namespace MemoryMap
         public static Values read()
         {
             // read structure from stream ----
-            if (mmvStreamData.CanRead)
+            if (mmvStreamData != null && mmvStreamData.CanRead)
             {
                 try
                 {

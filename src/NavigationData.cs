@@ -7,7 +7,8 @@ namespace MemoryMap {
     /// <summary>
     /// One of three stores of cockpit state shared with another program. Every member is static, so
     /// a process holds one mapping, one view and one cached snapshot for this store; call
-    /// openOrCreate before initialize(true), read or write, or they fail on a null view.
+    /// openOrCreate before initialize(true), read or write, or they find a null view: writes fail
+    /// and read returns the cached snapshot.
     /// </summary>
     public class NavigationData {
         public static MemoryMappedFile mmfData;
@@ -106,7 +107,7 @@ namespace MemoryMap {
         /// snapshot is null.
         /// </summary>
         public static Values read() {
-            if (mmvStreamData.CanRead) {
+            if (mmvStreamData != null && mmvStreamData.CanRead) {
                 try {
                     // Copies the whole view into memory first, so the formatter never reads past
                     // the mapped area.

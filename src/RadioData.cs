@@ -91,7 +91,7 @@ namespace MemoryMap {
         /// cannot tell fresh data from stale. Throws if openOrCreate has not built the view.
         /// </summary>
         public static Values read() {
-            if (mmvStreamData.CanRead) {
+            if (mmvStreamData != null && mmvStreamData.CanRead) {
                 try {
                     byte[] buf = new byte[2048];
 

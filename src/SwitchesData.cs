@@ -95,7 +95,7 @@ namespace MemoryMap {
         /// happen.
         /// </summary>
         public static Values read() {
-            if (mmvStreamData.CanRead) {
+            if (mmvStreamData != null && mmvStreamData.CanRead) {
                 try {
                     // The buffer length matches the 2048-byte view, so Read copies the whole area,
                     // including any leftover bytes after the record. The formatter stops at the

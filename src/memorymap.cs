@@ -316,7 +316,7 @@ namespace MemoryMap
         /// </summary>
         public static Values read()
         {
-            if (mmvStreamData.CanRead)
+            if (mmvStreamData != null && mmvStreamData.CanRead)
             {
                 try
                 {
@@ -575,7 +575,7 @@ namespace MemoryMap
         /// </summary>
         public static Values read()
         {
-            if (mmvStreamData.CanRead)
+            if (mmvStreamData != null && mmvStreamData.CanRead)
             {
                 try
                 {
@@ -739,7 +739,7 @@ namespace MemoryMap
         /// </summary>
         public static Values read()
         {
-            if (mmvStreamData.CanRead)
+            if (mmvStreamData != null && mmvStreamData.CanRead)
             {
                 try
                 {

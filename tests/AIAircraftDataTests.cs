@@ -1,3 +1,6 @@
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
 namespace MemoryMap.Tests
@@ -36,6 +39,16 @@ namespace MemoryMap.Tests
             Assert.Equal(19, read.Elevation.Length);
             Assert.All(read.Elevation, e => Assert.Equal(0, e));
             Assert.All(read.Speed3, s => Assert.Equal(0, s));
+        }
+
+        [Fact]
+        public void RecordOfAnotherTypeIsRefused()
+        {
+            var other = new MemoryStream();
+            new BinaryFormatter().Serialize(other, new GPSData.Values { Elevation = 9999 });
+            other.Seek(0, SeekOrigin.Begin);
+
+            Assert.Throws<SerializationException>(() => AIAircraftData.formatter.Deserialize(other));
         }
     }
 }

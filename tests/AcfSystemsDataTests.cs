@@ -1,3 +1,6 @@
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
 namespace MemoryMap.Tests
@@ -23,6 +26,16 @@ namespace MemoryMap.Tests
             Assert.Equal(147, read.APUAmps);
             Assert.Equal(148, read.APUEGT);
             Assert.Equal(149, read.AvionicsPower2On);
+        }
+
+        [Fact]
+        public void RecordOfAnotherTypeIsRefused()
+        {
+            var other = new MemoryStream();
+            new BinaryFormatter().Serialize(other, new GPSData.Values { Elevation = 9999 });
+            other.Seek(0, SeekOrigin.Begin);
+
+            Assert.Throws<SerializationException>(() => AcfSystemsData.formatter.Deserialize(other));
         }
     }
 }

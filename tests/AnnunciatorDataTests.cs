@@ -28,5 +28,14 @@ namespace MemoryMap.Tests
             Assert.Equal(78, read.CWL1);
             Assert.Equal(117, read.CWL40);
         }
+
+        [Fact]
+        public void ReadWithoutAViewReturnsTheCachedRecord()
+        {
+            AnnunciatorData.initialize();
+            AnnunciatorData.mmvStreamData = null;
+
+            Assert.Same(AnnunciatorData.data, AnnunciatorData.read());
+        }
     }
 }

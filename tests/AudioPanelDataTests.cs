@@ -18,5 +18,14 @@ namespace MemoryMap.Tests
             Assert.Equal(9, read.MRKROn);
             Assert.Equal(12, read.InnerMarker);
         }
+
+        [Fact]
+        public void ReadWithoutAViewReturnsTheCachedRecord()
+        {
+            AudioPanelData.initialize();
+            AudioPanelData.mmvStreamData = null;
+
+            Assert.Same(AudioPanelData.data, AudioPanelData.read());
+        }
     }
 }

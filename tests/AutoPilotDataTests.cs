@@ -21,5 +21,14 @@ namespace MemoryMap.Tests
             Assert.Equal(-800, read.VerticalSpeedSelected);
             Assert.Equal(-1.75, read.RollCommanded);
         }
+
+        [Fact]
+        public void ReadWithoutAViewReturnsTheCachedRecord()
+        {
+            AutoPilotData.initialize();
+            AutoPilotData.mmvStreamData = null;
+
+            Assert.Same(AutoPilotData.data, AutoPilotData.read());
+        }
     }
 }
