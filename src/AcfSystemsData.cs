@@ -2,9 +2,6 @@ using System;
 using System.IO;
 using System.IO.MemoryMappedFiles;
 using System.Runtime.Serialization.Formatters.Binary;
-using System.Runtime;
-using System.Security;
-using System.Runtime.CompilerServices;
 
 namespace MemoryMap
 {
@@ -13,8 +10,6 @@ namespace MemoryMap
         public static MemoryMappedFile mmfData;
         public static Values data;
         public static MemoryMappedViewStream mmvStreamData;
-
-        public AcfSystemsData(){}
 
         public static BinaryFormatter formatter = new BinaryFormatter() { Binder = new ValuesBinder(typeof(Values)) };
         public static void openOrCreate()

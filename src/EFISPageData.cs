@@ -1,8 +1,6 @@
 using System;
 using System.IO.MemoryMappedFiles;
 using System.IO;
-using System.Security.AccessControl;
-using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace MemoryMap
