@@ -120,8 +120,7 @@ namespace MemoryMap
                     Byte[] readBytes = new Byte[2048];
                     mmvStreamData.Seek(0L, SeekOrigin.Begin);
                     mmvStreamData.Read(readBytes, 0, 2048);
-                    MemoryStream readStream = new MemoryStream(readBytes);
-                    data = (Values) formatter.Deserialize(readStream);
+                    data = (Values)formatter.Deserialize(new MemoryStream(readBytes));
 
                 }
                 catch { }

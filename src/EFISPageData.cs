@@ -95,8 +95,7 @@ namespace MemoryMap
                     Byte[] readBytes = new Byte[1024];
                     mmvStreamData.Seek(0L, SeekOrigin.Begin);
                     mmvStreamData.Read(readBytes, 0, 1024);
-                    MemoryStream readStream = new MemoryStream(readBytes);
-                    data = (Values)formatter.Deserialize(readStream);
+                    data = (Values)formatter.Deserialize(new MemoryStream(readBytes));
 
                 }
                 catch { }

@@ -262,7 +262,7 @@ namespace MemoryMap
                 data.TorqueLed4 = 0;
                 data.TransOilPress = 0;
                 data.TransOilTemp = 0;
-                if (writeToMM == true)
+                if (writeToMM)
                 {
                     // The view stream keeps its position after each read or write. Without this
                     // seek, the next record would land after the previous one.

@@ -92,7 +92,7 @@ namespace MemoryMap
                 data.ZuluTimeHours = 0;
                 data.ZuluTimeMinutes = 0;
                 data.ZuluTimeSeconds = 0;
-                if (writeToMM == true)
+                if (writeToMM)
                 {
                     // This rewinds the view so the record starts at offset 0, where read expects
                     // it.

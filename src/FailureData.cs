@@ -128,7 +128,7 @@ namespace MemoryMap
                 data.TurnIndicator = 0;
                 data.VacuumSystem = 0;
                 data.VerticalSpeedIndicator = 0;
-                if (writeToMM == true)
+                if (writeToMM)
                 {
                     // This rewinds to offset 0 so the record starts where read looks for it.
                     mmvStreamData.Seek(0, SeekOrigin.Begin);

@@ -33,10 +33,10 @@ namespace MemoryMap
             {
                 // 4096 bytes is a hard cap on the serialized Values. BinaryFormatter output
                 // includes type and field names, so adding fields can grow it past the cap.
-                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750773), (long)((4096)), MemoryMappedFileAccess.ReadWrite);
+                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750773), 4096, MemoryMappedFileAccess.ReadWrite);
                 // The view covers the whole area from offset 0. Every read and write starts at
                 // offset 0 and rewrites the full record each time.
-                mmvStreamData = mmfData.CreateViewStream(0, (long)((4096)));
+                mmvStreamData = mmfData.CreateViewStream(0, 4096);
             }
             catch { }
         }

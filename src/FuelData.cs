@@ -22,8 +22,8 @@ namespace MemoryMap
             {
                 // The size must agree across processes. A process that opens an existing area
                 // cannot make it larger than the creator did.
-                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750278), (long)((2048)), MemoryMappedFileAccess.ReadWrite);
-                mmvStreamData = mmfData.CreateViewStream(0, (long)((2048)));
+                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750278), 2048, MemoryMappedFileAccess.ReadWrite);
+                mmvStreamData = mmfData.CreateViewStream(0, 2048);
             }
             catch { }
         }

@@ -22,8 +22,8 @@ namespace MemoryMap
             {
                 // 1024 bytes bounds the record including the NAVID string, so a long identifier
                 // can push serialization past the area and the write is silently dropped.
-                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750293), (long)((1024)), MemoryMappedFileAccess.ReadWrite);
-                mmvStreamData = mmfData.CreateViewStream(0, (long)((1024)));
+                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750293), 1024, MemoryMappedFileAccess.ReadWrite);
+                mmvStreamData = mmfData.CreateViewStream(0, 1024);
             }
             catch { }
         }

@@ -22,8 +22,8 @@ namespace MemoryMap
             {
                 // Both this area and the fuel area are 2048 bytes; each size must match between
                 // every process using that area.
-                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750307), (long)((2048)), MemoryMappedFileAccess.ReadWrite);
-                mmvStreamData = mmfData.CreateViewStream(0, (long)((2048)));
+                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750307), 2048, MemoryMappedFileAccess.ReadWrite);
+                mmvStreamData = mmfData.CreateViewStream(0, 2048);
             }
             catch { }
         }

@@ -21,8 +21,8 @@ namespace MemoryMap
         {
             try
             {
-                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750321), (long)((1024)), MemoryMappedFileAccess.ReadWrite);
-                mmvStreamData = mmfData.CreateViewStream(0, (long)((1024)));
+                mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750321), 1024, MemoryMappedFileAccess.ReadWrite);
+                mmvStreamData = mmfData.CreateViewStream(0, 1024);
             }
             catch { }
         }
