@@ -137,7 +137,7 @@ namespace MemoryMap
             {
                 // Every process that opens the same name sees the same block. The 4096-byte size
                 // must match the view size below and the buffer size in read. If this throws, the
-                // fields stay null and later read calls fail on the null view.
+                // fields stay null and later read calls return the cached record.
                 mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750721), 4096, MemoryMappedFileAccess.ReadWrite);
                 // The view covers the whole block from offset 0. Each record is written from the
                 // start of this view.

@@ -52,7 +52,7 @@ namespace MemoryMap
             try
             {
                 // The 2048-byte size must match the view and the read buffer below. If this fails,
-                // the fields stay null and read throws on the null view.
+                // the fields stay null and read returns the cached record.
                 mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750738), 2048, MemoryMappedFileAccess.ReadWrite);
                 mmvStreamData = mmfData.CreateViewStream(0, 2048);
             }

@@ -69,7 +69,7 @@ namespace MemoryMap
             try
             {
                 // The 2048-byte size must match the view and the read buffer. A failure leaves the
-                // fields null, and read then throws on the null view.
+                // fields null, and read then returns the cached record.
                 mmfData = MemoryMappedFile.CreateOrOpen(StringCache.Get(-1157750755), 2048, MemoryMappedFileAccess.ReadWrite);
                 mmvStreamData = mmfData.CreateViewStream(0, 2048);
             }

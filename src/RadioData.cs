@@ -88,7 +88,7 @@ namespace MemoryMap {
 
         /// <summary>
         /// On any read or decode failure the cached snapshot is returned unchanged, so callers
-        /// cannot tell fresh data from stale. Throws if openOrCreate has not built the view.
+        /// cannot tell fresh data from stale, also when openOrCreate has not built the view.
         /// </summary>
         public static Values read() {
             if (mmvStreamData != null && mmvStreamData.CanRead) {
